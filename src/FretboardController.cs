@@ -246,14 +246,13 @@ public class FretboardController : MonoBehaviour
 			if(i == 0) { audioScript.openNotes[i] = chromaticScale[strings[i].rootNoteIndex].clipHigh; }
 			
 			int noteIndex = this.strings[i].rootNoteIndex + 1;
+			if(noteIndex >= this.chromaticScale.Length) { noteIndex = 0; }
 			for(int j = 1; j < 25; j++) 
 			{
 				this.strings[i].notes.Add(this.chromaticScale[noteIndex]);
 				noteIndex++;
 				// This wraps around the chromatic scale. Example: a root of 10 in a 12-note scale
-				// gives frets 1 to 3 as notes 11, 0, 1. The first index (root + 1) is not wrapped
-				// before use, so a root at the last scale index would read past the end.
-				// ChooseNoteToTune wraps it first.
+				// gives frets 1 to 3 as notes 11, 0, 1.
 				if(noteIndex >= this.chromaticScale.Length) { noteIndex = 0; }
 			}
 		}
@@ -1369,6 +1368,7 @@ public class FretboardController : MonoBehaviour
 			if(i == 0) { audioScript.openNotes[i] = chromaticScale[strings[i].rootNoteIndex].clipHigh; }
 			
 			int noteIndex = this.strings[i].rootNoteIndex + 1;
+			if(noteIndex >= this.chromaticScale.Length) { noteIndex = 0; }
 			for(int j = 1; j < 25; j++) 
 			{
 				this.strings[i].notes.Add(this.chromaticScale[noteIndex]);
@@ -1401,6 +1401,7 @@ public class FretboardController : MonoBehaviour
 			if(i == 0) { audioScript.openNotes[i] = chromaticScale[strings[i].rootNoteIndex].clipHigh; }
 			
 			int noteIndex = this.strings[i].rootNoteIndex + 1;
+			if(noteIndex >= this.chromaticScale.Length) { noteIndex = 0; }
 			for(int j = 1; j < 25; j++) 
 			{
 				this.strings[i].notes.Add(this.chromaticScale[noteIndex]);
@@ -1500,8 +1501,7 @@ public class FretboardController : MonoBehaviour
 		strings[stringToTune].nameNoteFlat = this.chromaticScale[strings[stringToTune].rootNoteIndex].nameFlat;
 		
 		int noteIndex = strings[stringToTune].rootNoteIndex + 1;
-		// The first fret is wrapped before use, unlike the other rebuild loops, so a root at the
-		// last scale index works here.
+		// The first fret is wrapped before use, so a root at the last scale index works.
 		if(noteIndex >= chromaticScale.Length) {noteIndex = 0;}
 		for(int j = 1; j < 25; j++) 
 		{
