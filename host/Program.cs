@@ -78,6 +78,7 @@ public static class Program
 			TouchScreenKeyboard keyboard = TouchScreenKeyboard.lastOpened;
 			if (keyboard == null || !keyboard.active) { output.WriteLine("no keyboard is open"); return; }
 			keyboard.text = line.Length > 4 ? line.Substring(5) : string.Empty;
+			Frames(1);
 			keyboard.active = false;
 			Frames(framesPerCommand);
 		}

@@ -175,9 +175,9 @@ static class Scenes
 		fretboard.fretboardButtonsParentLefty = Obj("fretboardButtonsParentLefty");
 		fretboard.stringButtons = Columns("fret", fretboard.fretboardButtonsParent);
 		fretboard.stringButtonsLefty = Columns("lefty fret", fretboard.fretboardButtonsParentLefty);
-		fretboard.fretMarkers = Obj("fretMarkers");
+		fretboard.fretMarkers = Obj("fretMarkers", fretboard.fretboardImage);
 		fretboard.fretMarkers.AddComponent<AdjustFretMarkersForScreenRatio>();
-		fretboard.fretMarkersLefty = Obj("fretMarkersLefty", null, false);
+		fretboard.fretMarkersLefty = Obj("fretMarkersLefty", fretboard.fretboardImageLefty, false);
 		fretboard.fretMarkersLefty.AddComponent<AdjustFretMarkersForScreenRatio>();
 		GameObject choiceParent = Obj("choiceButtons");
 		fretboard.choiceButtons = Many(12, i => Btn("choiceButtons[" + i + "]", choiceParent, sharpNames[i]));
