@@ -530,8 +530,7 @@ public class FretboardController : MonoBehaviour
 				// Done
 				tuneState = 0; 
 			}
-			// A delete is undone by reloading the stored presets. It only holds if nothing saved
-			// the list between DeleteTuningPreset and this state.
+			// After a delete the saved presets are read back and the list scrolls to its end.
 			if(tuneState == 99) // Preset deleted
 			{
 				LoadTuningPresets();
@@ -1217,9 +1216,12 @@ public class FretboardController : MonoBehaviour
 	// Called by X on selectable buttons in list
 	public void DeleteTuningPreset(int thisPresetIndex)
 	{
-		// The deletion is in memory only until presets are saved. currentTuningIndex is not
-		// adjusted, so it can point past the end or at another preset.
+		// The deletion is saved at once; currentTuningIndex keeps pointing at the chosen preset
+		// when one before it goes.
 		tuningPresets.RemoveAt(thisPresetIndex);
+		if(currentTuningIndex > thisPresetIndex) { currentTuningIndex--; PlayerPrefs.SetInt("CurrentTuningIndex", currentTuningIndex); }
+		SaveTuningPresets();
+		tuneState = 99;
 		
 		UpdateTuningPresetDisplay();
 	}
@@ -1548,6 +1550,7 @@ public class FretboardController : MonoBehaviour
 		
 		ShowAllButtons();
 		updateButtons = true;
+		freeView = true;
 		sharpsButton.SetActive(true);
 		for(int i = 0; i < this.choiceButtons.Length; i++) 
 		{
