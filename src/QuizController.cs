@@ -889,7 +889,7 @@ public class QuizController : MonoBehaviour
     }
     public void ToggleTimer()
     {
-        showTimer = !showTimer;
+        showTimer = timerToggle.GetComponent<Toggle>().isOn;
         if (showTimer == true)
         {
             PlayerPrefs.SetInt("ShowTimer", 1);
