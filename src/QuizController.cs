@@ -978,6 +978,7 @@ public class QuizController : MonoBehaviour
     {
         if (thisIndex == 100)
         {
+            questionList = new List<RandomQuestion>();
             for (int i = 0; i < 50; i++)
             {
                 int thisStringIndex = UnityEngine.Random.Range(0, 5);
@@ -987,7 +988,7 @@ public class QuizController : MonoBehaviour
         }
         else
         {
-            questionList = quizPresets[thisIndex].questionList;
+            questionList = new List<RandomQuestion>(quizPresets[thisIndex].questionList);
 
             List<int> theseAreBad = new List<int>();
             for (int i = 0; i < questionList.Count; i++)
