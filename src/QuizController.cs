@@ -1079,6 +1079,7 @@ public class QuizController : MonoBehaviour
     public void FinishSavingCustomPreset()
     {
         // build out chosen strings/frets
+        stringsList = new List<String>();
         for (int i = 0; i < stringChoices.Length; i++)
         {
             Toggle popup = stringChoices[i].GetComponent<Toggle>();
