@@ -402,9 +402,10 @@ public class LessonController : MonoBehaviour {
 		{
 			sliderInit = true;
 			Slider delayValue = delaySlider.GetComponent<Slider>();
-			// Setting the value may fire the slider's change handler; the 3.0 default means a 2
-			// second delay.
+			// The 3.0 default means a 2 second delay. SetDelay runs even when the value is
+			// unchanged and the slider's change handler doesn't fire.
 			delayValue.value = PlayerPrefs.GetFloat("DelaySliderValue", 3.0f);
+			SetDelay();
 		}
 		Text delayLabel = delayTypeLabel.GetComponent<Text>();
 		if(autoAdvance == false)
