@@ -543,12 +543,12 @@ public class LessonController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Only the in-memory list changes; SaveLessonPresets must be called for the deletion to
-	/// persist.
+	/// The deletion is saved at once, as the quiz controller's is.
 	/// </summary>
 	public void DeletePreset(int thisPresetIndex)
 	{
 		presetList.RemoveAt(thisPresetIndex);
+		SaveLessonPresets();
 		UpdatePresetWindow();
 	}
 	
