@@ -307,8 +307,8 @@ public class StatsManager : MonoBehaviour {
 						thisTime = "" + thisAvgTime;
 						int thisIndex = thisTime.IndexOf(".");
 						// Truncates to one decimal, 3.456 shows "3.4 s"; a whole-number average
-						// has no "." and IndexOf gives -1, leaving only the first character.
-						thisTime = thisTime.Substring(0, thisIndex + 2);
+						// has no "." and shows whole, 12 as "12 s".
+						if (thisIndex >= 0) { thisTime = thisTime.Substring(0, thisIndex + 2); }
 						thisTime += " s";
 					}
 
