@@ -34,7 +34,7 @@ public static class Program
 		}
 		Player.Out = output;
 		Player.quitRequested = false;
-		Time.time = 0.0f;
+		Time.frameCount = 0;
 		PlayerPrefs.UseFile(prefs);
 		Player.buildLevel = Scenes.Build;
 		Player.LoadLevel(0);

@@ -36,7 +36,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
-			Time.time += deltaTime;
+			Time.frameCount++;
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
 				if (!mb.started && Alive(mb)) { mb.started = true; Call(mb, "Start"); }

@@ -4,7 +4,8 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time;
+		public static int frameCount;
+		public static float time { get { return (float)(frameCount * (double)Player.deltaTime); } }
 	}
 
 	public static class Screen
