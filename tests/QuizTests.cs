@@ -109,7 +109,9 @@ public class QuizTests
 		Assert.Contains("quiz.presetButtons[4] \"Custom Quiz 5\"", output);
 		output = session.Play(presetWindow.Concat(new[] { "QuizController.ChoosePreset 3", "show progress", "QuizController.FinishQuizEarly", "QuizController.CloseSummaryReset",
 			"MainController.OpenMenu true", "QuizController.NewQuiz", "QuizController.ChoosePreset 4", "show progress", "show string 5", "QuizController.CancelQuiz",
-			"MainController.OpenMenu true", "QuizController.NewQuiz", "QuizController.DeletePreset 3", "quit" }).ToArray());
+			"MainController.OpenMenu true", "QuizController.NewQuiz", "QuizController.NewCustomQuiz", "QuizController.ReturnToPresetWindow", "show quiz.presetWindow",
+			"QuizController.DeletePreset 3", "quit" }).ToArray());
+		Assert.Contains("> show quiz.presetWindow\nquiz.presetWindow", output.Replace("\r", string.Empty));
 		Assert.Contains("quiz.progressLabel \"1/2\"", output);
 		Assert.Contains("quiz.progressLabel \"1/1\"", output);
 		Assert.Contains("string 5: . ? .", output);

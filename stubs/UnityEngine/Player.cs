@@ -18,7 +18,6 @@ namespace UnityEngine
 		public const float deltaTime = 1.0f / 60.0f;
 		public static TextWriter Out = Console.Out;
 		public static Action<int> buildLevel;
-		public static int loadedLevel = -1;
 		internal static int pendingLevel = -1;
 		public static bool quitRequested;
 
@@ -30,7 +29,6 @@ namespace UnityEngine
 			coroutines.Clear();
 			toDestroy.Clear();
 			pendingLevel = -1;
-			loadedLevel = level;
 			buildLevel(level);
 		}
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public static int height = 480;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 
 	public struct Touch
 	{
@@ -66,7 +66,7 @@ namespace UnityEngine
 		public static void ForceUpdateCanvases() { }
 	}
 
-	public enum HorizontalWrapMode { Wrap, Overflow }
+	public enum HorizontalWrapMode { Overflow, Wrap }
 
 	public enum TouchScreenKeyboardType { Default }
 
