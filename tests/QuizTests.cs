@@ -35,12 +35,14 @@ public class QuizTests
 	public void QuizOptionsAreSavedAndTheLimitAndRestrictionApply()
 	{
 		Session session = Session.Seen();
-		session.Play(presetWindow.Concat(new[] { "set quiz.questionLimitToggles[0] on", "set quiz.timerToggle off", "set quiz.positionCheck on", "quit" }).ToArray());
-		string output = session.Play(presetWindow.Concat(new[] { "show quiz.", "set quiz.noteCheck on", "QuizController.ChoosePreset 1", "show quiz.",
+		session.Play(presetWindow.Concat(new[] { "set quiz.questionLimitToggles[0] on", "set quiz.timerToggle off", "set quiz.positionCheck on",
+			"set quiz.restrictChoicesToggle off", "quit" }).ToArray());
+		string output = session.Play(presetWindow.Concat(new[] { "show quiz.", "set quiz.noteCheck on", "set quiz.restrictChoicesToggle on", "QuizController.ChoosePreset 1", "show quiz.",
 			"show choiceButtons", "note 1" }).ToArray());
 		Assert.Contains("quiz.positionCheck [x]", output);
 		Assert.Contains("quiz.questionLimitToggles[0] [x]", output);
 		Assert.Contains("quiz.timerToggle [ ]", output);
+		Assert.Contains("quiz.restrictChoicesToggle [ ]", output);
 		Assert.Contains("quiz.progressLabel \"1/10\"", output);
 		Assert.DoesNotContain("quiz.timerObject", output);
 		Assert.DoesNotContain("choiceButtons[1]", output);
@@ -48,6 +50,7 @@ public class QuizTests
 		output = session.Play(presetWindow.Concat(new[] { "show quiz.", "set quiz.questionLimitToggles[1] on", "show quiz.questionLimit", "quit" }).ToArray());
 		Assert.Contains("quiz.noteCheck [x]", output);
 		Assert.Contains("quiz.timerToggle [ ]", output);
+		Assert.Contains("quiz.restrictChoicesToggle [x]", output);
 		Assert.Contains("quiz.questionLimitToggles[0] [ ]", Session.Last(output, "quiz.questionLimitToggles[0]"));
 		Assert.Contains("quiz.progressLabel \"1/24\"", session.Play(presetWindow.Concat(new[] { "QuizController.ChoosePreset 1", "show progress" }).ToArray()));
 	}
