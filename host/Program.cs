@@ -101,7 +101,8 @@ public static class Program
 		}
 	}
 
-	static T Find<T>() where T : Component
+	// The first component of that type in the scene.
+	public static T Find<T>() where T : Component
 	{
 		foreach (GameObject obj in Player.scene)
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -67,11 +66,6 @@ public class Session
 	}
 
 	public static int NoteAt(int s, int f) { return (standard[s] + f) % 12; }
-
-	public static T Find<T>() where T : Component
-	{
-		return Player.scene.Find(o => o.GetComponent<T>() != null).GetComponent<T>();
-	}
 }
 
 public static class Quiz

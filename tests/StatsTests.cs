@@ -63,7 +63,7 @@ public class StatsTests
 		Queue<string> commands = new Queue<string>(new[] { "wait 2.6", "tap", "key S" }.Concat(toStats));
 		string output = session.Run(o =>
 		{
-			if (commands.Count == 1 + toStats.Length) { Session.Find<StatsManager>().enablePopulateShortcut = true; }
+			if (commands.Count == 1 + toStats.Length) { Program.Find<StatsManager>().enablePopulateShortcut = true; }
 			return commands.Count > 0 ? commands.Dequeue() : null;
 		});
 		Assert.DoesNotContain("oaQuestions \"0\"", output);
