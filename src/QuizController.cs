@@ -709,6 +709,7 @@ public class QuizController : MonoBehaviour
         if (quizState == 20)
         {
             quizPanelParent.SetActive(false);
+            fretboardScript.allowScroll = false;
             fretboardScript.HideAllButtons();
             fretboardScript.HideChoiceButtons();
 
@@ -981,14 +982,14 @@ public class QuizController : MonoBehaviour
             questionList = new List<RandomQuestion>();
             for (int i = 0; i < 50; i++)
             {
-                int thisStringIndex = UnityEngine.Random.Range(0, 5);
-                int thisQuestionIndex = UnityEngine.Random.Range(0, 24);
+                int thisStringIndex = UnityEngine.Random.Range(0, 6);
+                int thisQuestionIndex = UnityEngine.Random.Range(0, 25);
                 questionList.Add(new RandomQuestion(thisStringIndex, thisQuestionIndex));
             }
         }
         else
         {
-            questionList = new List<RandomQuestion>(quizPresets[thisIndex].questionList);
+            questionList = quizPresets[thisIndex].questionList.ConvertAll(q => new RandomQuestion(q.stringIndex, q.questionIndex));
 
             List<int> theseAreBad = new List<int>();
             for (int i = 0; i < questionList.Count; i++)
@@ -1436,6 +1437,7 @@ public class QuizController : MonoBehaviour
     {
         quizDone = true;
         quizState = 0;
+        fretboardScript.allowScroll = false;
         presetWindow.SetActive(false);
         setupParent.SetActive(false);
         fretboardScript.ShowAllButtons();

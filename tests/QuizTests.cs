@@ -122,4 +122,34 @@ public class QuizTests
 		Assert.Contains("quiz.presetButtons[3] \"Custom Quiz 5\"", output);
 		Assert.DoesNotContain("Low E", output);
 	}
+
+	[Fact]
+	public void AnEndedPositionQuizLeavesTheBoardScrollingOnce()
+	{
+		string output = Quiz.Play(Session.Seen(), presetWindow.Concat(new[] { "set quiz.positionCheck on", "QuizController.ChoosePreset 0" }).ToArray(),
+			(screen, q) => Quiz.Position(screen, true), "QuizController.CloseSummaryReset", "drag -10", "show fretboardImage", "drag 10", "MainController.OpenMenu true",
+			"QuizController.NewQuiz", "QuizController.ChoosePreset 0", "QuizController.CancelQuiz", "drag -10", "show fretboardImage");
+		Assert.Equal(2, output.Split("fretboardImage at (-200, 0, 0)").Length - 1);
+	}
+
+	[Fact]
+	public void APresetPlayedAgainKeepsNoAnswersOfTheTimeBefore()
+	{
+		string output = Quiz.Play(Session.Seen(), presetWindow.Concat(new[] { "set quiz.questionLimitToggles[0] on", "QuizController.ChoosePreset 1" }).ToArray(),
+			(screen, q) => Quiz.Note(screen, true), "show quiz.timerBest", "QuizController.CloseSummaryReset", "MainController.OpenMenu true", "QuizController.NewQuiz",
+			"QuizController.ChoosePreset 1", "QuizController.FinishQuizEarly", "show quiz.timerBest");
+		Assert.Contains("quiz.timerBestObject \"1.20\"", output);
+		Assert.Contains("quiz.timerBestObject \"-.--\"", Session.Last(output, "quiz.timerBestObject"));
+	}
+
+	[Fact]
+	public void ARandomQuizAsksOverTheWholeBoard()
+	{
+		string[] round = { "MainController.OpenMenu true", "QuizController.NewQuiz", "QuizController.ChoosePreset 100", "show string", "QuizController.CancelQuiz" };
+		string output = Session.Seen().Play(new[] { "MainController.OpenMenu true", "QuizController.NewQuiz", "set quiz.positionCheck on", "QuizController.CancelQuiz" }
+			.Concat(Enumerable.Repeat(round, 5).SelectMany(r => r)).ToArray());
+		string[] rows = output.Split('\n').Where(l => l.StartsWith("string ")).ToArray();
+		Assert.Contains(rows, l => l.StartsWith("string 5: ") && l.Contains('?'));
+		Assert.Contains(rows, l => l.EndsWith(" ?"));
+	}
 }
