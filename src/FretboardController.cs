@@ -1217,9 +1217,10 @@ public class FretboardController : MonoBehaviour
 	public void DeleteTuningPreset(int thisPresetIndex)
 	{
 		// The deletion is saved at once; currentTuningIndex keeps pointing at the chosen preset
-		// when one before it goes.
+		// when one before it goes, and falls back to 0 when the chosen preset itself goes.
 		tuningPresets.RemoveAt(thisPresetIndex);
 		if(currentTuningIndex > thisPresetIndex) { currentTuningIndex--; PlayerPrefs.SetInt("CurrentTuningIndex", currentTuningIndex); }
+		else if(currentTuningIndex == thisPresetIndex) { currentTuningIndex = 0; PlayerPrefs.SetInt("CurrentTuningIndex", 0); }
 		SaveTuningPresets();
 		tuneState = 99;
 		

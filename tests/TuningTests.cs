@@ -67,4 +67,17 @@ public class TuningTests
 		Assert.Contains("string 5: D# E F", Session.Last(output, "string 5: "));
 		Assert.DoesNotContain("exception", output);
 	}
+
+	[Fact]
+	public void DeletingTheChosenPresetFallsBackToStandard()
+	{
+		Session session = Session.Seen();
+		string output = session.Play("MainController.OpenTuningWindow true", "LoadTuningPreset.ApplyPreset 2", "MainController.OpenTuningWindow true",
+			"FretboardController.DeleteTuningPreset 2", "FretboardController.StartCustomTuning", "FretboardController.CancelTuning", "show string 5", "note 4",
+			"show string 5", "quit");
+		Assert.DoesNotContain("error", output);
+		Assert.Contains("string 5: E F F#", output);
+		Assert.Contains("string 5: . F F#", Session.Last(output, "string 5: "));
+		Assert.Contains("string 5: E F F#", session.Play("show string 5"));
+	}
 }
