@@ -912,8 +912,9 @@ public class LessonController : MonoBehaviour {
 			fretboardScript.ShowChoiceButtons();
 		}
 		
-		completeWindow.SetActive(false);
-		lessonState = 0;
+		// Ends the lesson on the board as closing the window does; the quiz keeps free view off.
+		CloseLessonCompleteWindow();
+		fretboardScript.freeView = false;
 	}
 	
 	

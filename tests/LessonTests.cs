@@ -88,4 +88,14 @@ public class LessonTests
 		Assert.All(asked, c => Assert.Equal(0, c[1]));
 		Assert.Contains("quiz.numberCorrectObject \"6/6\"", output);
 	}
+
+	[Fact]
+	public void AQuizTakenAfterALessonKeepsItsQuestionHiddenWhenSharpsSwitch()
+	{
+		string output = Session.Seen().Play("LessonController.OpenLessonWindow true", "LessonController.OpenCustomLessonWindow true", "set lesson.stringChoices[0] on",
+			"set lesson.fretChoices[0] on", "set lesson.noteChoices[4] on", "LessonController.SaveCustomPreset", "type One", "LessonController.BeginLesson 2",
+			"LessonController.FinishLessonEarly", "LessonController.TakeQuiz", "FretboardController.ToggleSharps", "show string 0", "note 4", "tap", "show quiz.numberCorrectObject");
+		Assert.Contains("string 0: ? . .", output);
+		Assert.Contains("quiz.numberCorrectObject \"1/1\"", output);
+	}
 }
