@@ -22,9 +22,11 @@ public static class Program
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		string prefs = "playerprefs.txt";
+		Scenes.populateShortcut = false;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--prefs") { prefs = args[i + 1]; }
+			else if (args[i] == "--populate-shortcut") { Scenes.populateShortcut = args[i + 1] == "on"; }
 			else if (args[i] == "--screen")
 			{
 				string[] size = args[i + 1].Split('x');
@@ -102,7 +104,7 @@ public static class Program
 	}
 
 	// The first component of that type in the scene.
-	public static T Find<T>() where T : Component
+	static T Find<T>() where T : Component
 	{
 		foreach (GameObject obj in Player.scene)
 		{

@@ -12,6 +12,8 @@ static class Scenes
 	static readonly string[] flatNames = { "C", "Db", "D", "Eb", "E", "F", "Gb", "G", "Ab", "A", "Bb", "B" };
 	static readonly int[] standard = { 4, 11, 7, 2, 9, 4 };
 	static readonly int[] naturals = { 0, 2, 4, 5, 7, 9, 11 };
+	// Ticks StatsManager.enablePopulateShortcut in the main scene (host setting --populate-shortcut on).
+	public static bool populateShortcut;
 
 	public static void Build(int level)
 	{
@@ -211,6 +213,7 @@ static class Scenes
 		stats.oaAverageTime = Label("oaAverageTime", main.overallStatsWindow, string.Empty);
 		stats.oaBestTime = Label("oaBestTime", main.overallStatsWindow, string.Empty);
 		stats.oaLessonsCompleted = Label("oaLessonsCompleted", main.overallStatsWindow, string.Empty);
+		stats.enablePopulateShortcut = populateShortcut;
 		stats.positionStatsWindow = Obj("positionStatsWindow", null, false);
 		stats.positionStatsLabel = Label("positionStatsLabel", stats.positionStatsWindow, string.Empty);
 
@@ -239,7 +242,7 @@ static class Scenes
 		OnToggle(audio.soundToggle, audio.UpdateSoundOn);
 		OnToggle(fretboard.fretMarkersToggle, fretboard.UpdateFretMarkers);
 		fretboard.scrollMultSlider.GetComponent<Slider>().onValueChanged += v => fretboard.SetScrollMult();
-		lesson.delaySlider.GetComponent<Slider>().onValueChanged += v => lesson.SetDelay();
+		lesson.delaySlider.GetComponent<Slider>().onValueChanged += v => { lesson.SetDelay(); lesson.UpdatePresetWindow(); };
 		OnToggle(quiz.noteCheck, () => quiz.ToggleQuizType(0));
 		OnToggle(quiz.positionCheck, () => quiz.ToggleQuizType(1));
 		OnToggle(quiz.restrictChoicesToggle, quiz.ToggleUseAllPositions);
@@ -265,10 +268,11 @@ static class Scenes
 		strings = Many(6, i => Tog(prefix + "stringChoices[" + i + "]", setup, false));
 		fretChoices = Many(frets, i => Tog(prefix + "fretChoices[" + i + "]", setup, false));
 		notes = Many(12, i => Tog(prefix + "noteChoices[" + i + "]", setup, false));
-		ToggleGroup scaleGroup = new ToggleGroup { allowSwitchOff = true };
-		ToggleGroup keyGroup = new ToggleGroup { allowSwitchOff = true };
-		scales = Many(2, i => Tog(prefix + "scaleToggles[" + i + "]", scaleWindow, false, scaleGroup));
-		keys = Many(12, i => Tog(prefix + "keyToggles[" + i + "]", scaleWindow, false, keyGroup));
+		// A scale and a key are always chosen, Major and C first, as groups that can't be switched off keep them.
+		ToggleGroup scaleGroup = new ToggleGroup();
+		ToggleGroup keyGroup = new ToggleGroup();
+		scales = Many(2, i => Tog(prefix + "scaleToggles[" + i + "]", scaleWindow, i == 0, scaleGroup));
+		keys = Many(12, i => Tog(prefix + "keyToggles[" + i + "]", scaleWindow, i == 0, keyGroup));
 	}
 
 	// The positions (string by string) of frets 0 to lastFret whose standard-tuning note is listed.

@@ -7,7 +7,7 @@ public class LessonTests
 	public void ALessonStepsThroughEachNoteByTapAndIsCountedWhenDone()
 	{
 		Session session = Session.Seen();
-		string output = session.Play("LessonController.OpenLessonWindow true", "show lesson.", "set lesson.delaySlider 0", "LessonController.OpenLessonWindow true", "show lesson.delayTypeLabel",
+		string output = session.Play("LessonController.OpenLessonWindow true", "show lesson.", "set lesson.delaySlider 0", "show lesson.delayTypeLabel",
 			"LessonController.BeginLesson 0", "show", "tap", "show lesson.", "tap", "show lesson.", "tap", "show lesson.", "tap", "show lesson",
 			"wait 10", "show lesson.stepNumber", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap", "tap",
 			"tap", "tap", "tap", "tap", "show lesson.completeWindow", "LessonController.CloseLessonCompleteWindow", "show string 0", "quit");

@@ -152,4 +152,13 @@ public class QuizTests
 		Assert.Contains(rows, l => l.StartsWith("string 5: ") && l.Contains('?'));
 		Assert.Contains(rows, l => l.EndsWith(" ?"));
 	}
+
+	[Fact]
+	public void TheScaleFilterStartsOnCMajor()
+	{
+		string output = Session.Seen().Play(presetWindow.Concat(new[] { "QuizController.NewCustomQuiz", "QuizController.OpenScaleFilterWindow true",
+			"QuizController.ApplyScaleFilter", "show quiz.scaleFilterButton", "show quiz.noteChoices" }).ToArray());
+		Assert.Contains("quiz.scaleFilterButton \"C Major\"", output);
+		Assert.Equal(new[] { 0, 2, 4, 5, 7, 9, 11 }, Enumerable.Range(0, 12).Where(n => output.Contains("quiz.noteChoices[" + n + "] [x]")));
+	}
 }

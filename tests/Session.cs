@@ -12,6 +12,7 @@ public class Session
 	public static readonly int[] standard = { 4, 11, 7, 2, 9, 4 };
 	public readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".txt");
 	public string screen = "800x480";
+	public string[] settings = new string[0];
 
 	// A session whose walkthrough and tips were already seen, so they don't cover the board.
 	public static Session Seen()
@@ -36,7 +37,7 @@ public class Session
 	public string Run(Func<string, string> next)
 	{
 		StringWriter output = new StringWriter();
-		Program.Run(new[] { "--prefs", prefs, "--screen", screen }, new Feed(() => next(output.ToString())), output);
+		Program.Run(new[] { "--prefs", prefs, "--screen", screen }.Concat(settings).ToArray(), new Feed(() => next(output.ToString())), output);
 		return output.ToString();
 	}
 

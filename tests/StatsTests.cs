@@ -60,12 +60,8 @@ public class StatsTests
 	{
 		Session session = Session.Seen();
 		Assert.Contains("oaQuestions \"0\"", session.Play(new[] { "key S" }.Concat(toStats).ToArray()));
-		Queue<string> commands = new Queue<string>(new[] { "wait 2.6", "tap", "key S" }.Concat(toStats));
-		string output = session.Run(o =>
-		{
-			if (commands.Count == 1 + toStats.Length) { Program.Find<StatsManager>().enablePopulateShortcut = true; }
-			return commands.Count > 0 ? commands.Dequeue() : null;
-		});
+		session.settings = new[] { "--populate-shortcut", "on" };
+		string output = session.Play(new[] { "key S" }.Concat(toStats).ToArray());
 		Assert.DoesNotContain("oaQuestions \"0\"", output);
 		Assert.DoesNotContain("oaLessonsCompleted \"0\"", output);
 	}
