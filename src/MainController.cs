@@ -226,10 +226,10 @@ public class MainController : MonoBehaviour {
 	public void OpenTuningWindow(bool shouldOpen){
 		if(shouldOpen)
 		{
-			// Closing by toggle only clears the flags and does not hide tuningWindow or restore
-			// the main buttons; passing false does both.
 			if(tuningWindowOpen)//if it's already open, close it
 			{
+				tuningWindow.SetActive(false);
+				ShowMainButtons(true);
 				tuningWindowOpen = false;
 				fretboardScript.tuningWindowOpen = false;
 				fretboardScript.freeView = true;

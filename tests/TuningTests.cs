@@ -15,10 +15,12 @@ public class TuningTests
 		Assert.Contains("> show tuningWindow\n> show string 5", output.Replace("\r", string.Empty));
 		Assert.Contains("string 5: D D# E", output);
 		Assert.Contains("play D low pitch 1", output);
-		output = session.Play("show string 5", "fret 5 0", "fret 4 0");
+		output = session.Play("show string 5", "fret 5 0", "fret 4 0", "MainController.OpenTuningWindow true", "MainController.OpenTuningWindow true",
+			"show tuningWindow", "show menuButton");
 		Assert.Contains("string 5: D D# E", output);
 		Assert.Contains("play D low pitch 1", output);
 		Assert.Contains("play A low pitch 1", output);
+		Assert.EndsWith("> show tuningWindow\n> show menuButton\nmenuButton \"Menu\"\n", output.Replace("\r", string.Empty));
 	}
 
 	[Fact]
