@@ -1797,9 +1797,11 @@ public class QuizController : MonoBehaviour
             }
         }
 
-        // now we need to iterate over the saved presets and add the new presets to the current active preset list
+        // now we need to iterate over the saved presets and add them to the cleared active preset list,
+        // so the user's deletions and custom presets stay
+        quizPresets.Clear();
         List<QuizPreset> notInListYet = new List<QuizPreset>();
-        for (int i = quizPresets.Count; i < tempPresetList.Count; i++)
+        for (int i = 0; i < tempPresetList.Count; i++)
         {
             notInListYet.Add(tempPresetList[i]);
         }

@@ -118,9 +118,12 @@ public class QuizTests
 		Assert.Contains("quiz.progressLabel \"1/2\"", output);
 		Assert.Contains("quiz.progressLabel \"1/1\"", output);
 		Assert.Contains("string 5: . ? .", output);
-		output = session.Play(presetWindow.Concat(new[] { "show quiz.presetButtons" }).ToArray());
+		output = session.Play(presetWindow.Concat(new[] { "show quiz.presetButtons", "QuizController.DeletePreset 0", "QuizController.DeletePreset 0", "quit" }).ToArray());
 		Assert.Contains("quiz.presetButtons[3] \"Custom Quiz 5\"", output);
 		Assert.DoesNotContain("Low E", output);
+		output = session.Play(presetWindow.Concat(new[] { "show quiz.presetButtons" }).ToArray());
+		Assert.Contains("quiz.presetButtons[1] \"Custom Quiz 5\"", output);
+		Assert.DoesNotContain("Open Strings", output);
 	}
 
 	[Fact]
