@@ -160,8 +160,8 @@ public class TutorialController : MonoBehaviour {
 		if (!tipWindows[currentTipIndex].viewed) { StartTip(currentTipIndex); }
 		else {
 			currentTipIndex += 1;
-			// Wrapping past the last tip means every tip was seen, so tips stop for this session.
-			if (currentTipIndex >= tipWindows.Length) { currentTipIndex = 0; allTipsViewed = true; tutorialState = 10; return; }
+			// Wrapping past the last tip goes on from the first; tips stop once every tip was seen.
+			if (currentTipIndex >= tipWindows.Length) { currentTipIndex = 0; allTipsViewed = System.Array.TrueForAll(tipWindows, tip => tip.viewed); if (allTipsViewed) { tutorialState = 10; return; } }
 			ShowNextTipNotViewed();
 		}
 	}
@@ -180,7 +180,7 @@ public class TutorialController : MonoBehaviour {
 		OpenTipWindow(false, currentTipIndex);
 		// The next tip follows the one just shown, even if it was opened directly by index.
 		currentTipIndex += 1;
-		if (currentTipIndex >= tipWindows.Length) { currentTipIndex = 0; allTipsViewed = true; }
+		if (currentTipIndex >= tipWindows.Length) { currentTipIndex = 0; allTipsViewed = System.Array.TrueForAll(tipWindows, tip => tip.viewed); }
 		// Save the index of the next tip
 		PlayerPrefs.SetInt("CurrentTipIndex", currentTipIndex);
 		lastTipTime = Time.time;

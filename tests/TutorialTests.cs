@@ -42,5 +42,10 @@ public class TutorialTests
 		Assert.Contains("> wait 22\n> show tip\n> TutorialController.StartTip 0", output.Replace("\r", string.Empty));
 		Assert.Contains("tip 1 page 1", output);
 		Assert.EndsWith("> show tip\ntipChoiceMenu\n", output.Replace("\r", string.Empty));
+		session = new Session();
+		session.Prefs("{\"ints\":{\"TutorialState\":10}}");
+		output = session.Play("TutorialController.StartTip 2", "TutorialController.CloseTip", "TutorialController.StartTip 1", "TutorialController.CloseTip",
+			"wait 22", "show tip");
+		Assert.Contains("> show tip\ntipWindows[0]\ntip 1 page 1", output.Replace("\r", string.Empty));
 	}
 }
