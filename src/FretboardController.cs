@@ -787,11 +787,10 @@ public class FretboardController : MonoBehaviour
 						autoScroll = false;
 					}
 					
-					// This lefty upper clamp does not reset the body image, unlike the other
-					// clamps.
 					if(fretboardImageLefty.transform.position.x > (this.imageOriginXLefty + this.scrollLength))
 					{						
 						fretboardImageLefty.transform.position = new Vector3(this.imageOriginXLefty + this.scrollLength, fretboardImageLefty.transform.position.y, 0);
+						guitarBodyImageLefty.transform.position = new Vector3(this.bodyOriginXLefty + this.scrollLength, guitarBodyImageLefty.transform.position.y, 0);
 						fretboardButtonsParentLefty.transform.position = new Vector3(this.buttonsOriginXLefty + this.scrollLength, fretboardButtonsParentLefty.transform.position.y, 0);
 						autoScroll = false;
 					}
