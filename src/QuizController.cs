@@ -60,6 +60,7 @@ public class QuizController : MonoBehaviour
             questionIndex = thisQuestion;
             isBestTime = false;
             answered = 0;
+            bestTime = 99.9f;
         }
     }
     public List<String> stringsList;
@@ -932,7 +933,7 @@ public class QuizController : MonoBehaviour
             popup = positionCheck.GetComponent<Toggle>();
             popup.isOn = typePosition;
 
-            PlayerPrefs.SetInt("TypeNote", 1);
+            PlayerPrefs.SetInt("TypeNote", typeNote ? 1 : 0);
         }
 
         // position type selected
@@ -944,7 +945,7 @@ public class QuizController : MonoBehaviour
             popup = noteCheck.GetComponent<Toggle>();
             popup.isOn = typeNote;
 
-            PlayerPrefs.SetInt("TypeNote", 0);
+            PlayerPrefs.SetInt("TypeNote", typeNote ? 1 : 0);
         }
 
         PlayerPrefs.Save();
