@@ -935,9 +935,9 @@ public class FretboardController : MonoBehaviour
 		showSharps = !showSharps;
 		
 		// Save to player prefs
-		int epref = 0;
-		if(showSharps) { epref = 1; }
-		PlayerPrefs.SetInt("ShowSharps", epref);
+		int sharpsPref = 0;
+		if(showSharps) { sharpsPref = 1; }
+		PlayerPrefs.SetInt("ShowSharps", sharpsPref);
 		
 		// Update choice button
 		Text text = sharpsButton.GetComponentInChildren<Text>();

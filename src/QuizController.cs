@@ -307,48 +307,48 @@ public class QuizController : MonoBehaviour
             presetWindow.SetActive(true);
 
             // applying toggles from the chosen values
-            Toggle popup;
+            Toggle thisToggle;
             if (typeNote == true)
             {
-                popup = noteCheck.GetComponent<Toggle>();
-                popup.isOn = true;
-                popup = positionCheck.GetComponent<Toggle>();
-                popup.isOn = false;
+                thisToggle = noteCheck.GetComponent<Toggle>();
+                thisToggle.isOn = true;
+                thisToggle = positionCheck.GetComponent<Toggle>();
+                thisToggle.isOn = false;
             }
             if (typePosition == true)
             {
-                popup = noteCheck.GetComponent<Toggle>();
-                popup.isOn = false;
-                popup = positionCheck.GetComponent<Toggle>();
-                popup.isOn = true;
+                thisToggle = noteCheck.GetComponent<Toggle>();
+                thisToggle.isOn = false;
+                thisToggle = positionCheck.GetComponent<Toggle>();
+                thisToggle.isOn = true;
             }
 
-            Toggle popup2 = restrictChoicesToggle.GetComponent<Toggle>();
+            Toggle restrictToggle = restrictChoicesToggle.GetComponent<Toggle>();
             if (typeNote == true)
             {
-                popup2.isOn = showIncludedChoicesOnly;
+                restrictToggle.isOn = showIncludedChoicesOnly;
             }
             else
             {
-                popup2.isOn = !useAllPositions;
+                restrictToggle.isOn = !useAllPositions;
             }
 
-            Toggle pop;
+            Toggle limitToggle;
             // 10 questions
             if (questionLimit == 10)
             {
-                pop = questionLimitToggles[0].GetComponent<Toggle>();
-                pop.isOn = true;
+                limitToggle = questionLimitToggles[0].GetComponent<Toggle>();
+                limitToggle.isOn = true;
             }
             // 25 questions
             if (questionLimit == 25)
             {
-                pop = questionLimitToggles[1].GetComponent<Toggle>();
-                pop.isOn = true;
+                limitToggle = questionLimitToggles[1].GetComponent<Toggle>();
+                limitToggle.isOn = true;
             }
 
-            Toggle pop3 = timerToggle.GetComponent<Toggle>();
-            pop3.isOn = showTimer;
+            Toggle timerToggleComp = timerToggle.GetComponent<Toggle>();
+            timerToggleComp.isOn = showTimer;
 
             // reset and show the correct number of preset buttons
             for (int i = 0; i < presetButtons.Length; i++)
@@ -369,8 +369,8 @@ public class QuizController : MonoBehaviour
                 Canvas.ForceUpdateCanvases();
 
                 // get a reference to the scroll window and hard set it to the top
-                ScrollRect scr = presetScrollView.GetComponent<ScrollRect>();
-                scr.verticalScrollbar.value = 1.0f;
+                ScrollRect scrollRect = presetScrollView.GetComponent<ScrollRect>();
+                scrollRect.verticalScrollbar.value = 1.0f;
 
                 Canvas.ForceUpdateCanvases();
                 setPresetScrollPos = 99;
@@ -381,8 +381,8 @@ public class QuizController : MonoBehaviour
                 Canvas.ForceUpdateCanvases();
 
                 // get a reference to the scroll window and hard set it to the bottom
-                ScrollRect scr = presetScrollView.GetComponent<ScrollRect>();
-                scr.verticalScrollbar.value = 0.0f;
+                ScrollRect scrollRect = presetScrollView.GetComponent<ScrollRect>();
+                scrollRect.verticalScrollbar.value = 0.0f;
 
                 Canvas.ForceUpdateCanvases();
                 setPresetScrollPos = 99;
@@ -517,9 +517,9 @@ public class QuizController : MonoBehaviour
 
                 // set the color
                 Button btn = bigNote.GetComponent<Button>();
-                ColorBlock colorbtn = btn.colors;
-                colorbtn.disabledColor = bigNoteColorNeutral;
-                btn.colors = colorbtn;
+                ColorBlock colorBlock = btn.colors;
+                colorBlock.disabledColor = bigNoteColorNeutral;
+                btn.colors = colorBlock;
 
 
                 // hides all buttons
@@ -549,9 +549,9 @@ public class QuizController : MonoBehaviour
 
                 // set the color
                 Button btn = bigNote.GetComponent<Button>();
-                ColorBlock colorbtn = btn.colors;
-                colorbtn.disabledColor = fretboardScript.strings[questionList[currentQuestion].stringIndex].notes[questionList[currentQuestion].questionIndex].noteColor;
-                btn.colors = colorbtn;
+                ColorBlock colorBlock = btn.colors;
+                colorBlock.disabledColor = fretboardScript.strings[questionList[currentQuestion].stringIndex].notes[questionList[currentQuestion].questionIndex].noteColor;
+                btn.colors = colorBlock;
 
 
                 // hides all buttons
@@ -633,8 +633,8 @@ public class QuizController : MonoBehaviour
             timerObject.SetActive(true);
             timerSObject.SetActive(true);
 
-            Text pbar = progressLabel.GetComponent<Text>();
-            pbar.text = string.Empty + (currentQuestion + 1) + "/" + totalQuestions;
+            Text progressText = progressLabel.GetComponent<Text>();
+            progressText.text = string.Empty + (currentQuestion + 1) + "/" + totalQuestions;
 
             quizState = 11;
         }
@@ -660,8 +660,8 @@ public class QuizController : MonoBehaviour
                 timerSObject.SetActive(true);
                 Text timerText = timerObject.GetComponent<Text>();
                 float round = Mathf.Pow(10.0f, 2.0f);
-                float numba = Mathf.Round((Time.time - questionStartTime) * round) / round;
-                string timerTextString = string.Empty + numba;
+                float elapsedTime = Mathf.Round((Time.time - questionStartTime) * round) / round;
+                string timerTextString = string.Empty + elapsedTime;
                 // add 0 to the end of the number to tenths place
                 if (timerTextString.LastIndexOf(".") == -1)
                 {
@@ -728,21 +728,21 @@ public class QuizController : MonoBehaviour
                     numberCorrect++;
                 }
             }
-            Text numCem2 = numberCorrectObject.GetComponent<Text>();
-            numCem2.text = string.Empty + numberCorrect + "/" + totalQuestions;
+            Text numberCorrectText = numberCorrectObject.GetComponent<Text>();
+            numberCorrectText.text = string.Empty + numberCorrect + "/" + totalQuestions;
 
-            Text percCem = numberCorrectPercentObject.GetComponent<Text>();
+            Text percentText = numberCorrectPercentObject.GetComponent<Text>();
             if (totalQuestions != 0)
             {
-                float percenum = ((float)numberCorrect * 100.0f) / (totalQuestions * 100.0f);
-                percenum = percenum * 100.0f;
-                percenum = Mathf.RoundToInt(percenum);
+                float percent = ((float)numberCorrect * 100.0f) / (totalQuestions * 100.0f);
+                percent = percent * 100.0f;
+                percent = Mathf.RoundToInt(percent);
 
-                percCem.text = "(" + percenum + "%)";
+                percentText.text = "(" + percent + "%)";
             }
             else
             {
-                percCem.text = string.Empty;
+                percentText.text = string.Empty;
             }
             
 
@@ -780,11 +780,11 @@ public class QuizController : MonoBehaviour
             }
 
 
-            Text avcem = timerAverageObject.GetComponent<Text>();
-            avcem.text = string.Empty + averageTimeString;
+            Text averageTimeText = timerAverageObject.GetComponent<Text>();
+            averageTimeText.text = string.Empty + averageTimeString;
             if (totalQuestions == 0)
             {
-                avcem.text = "-.--";
+                averageTimeText.text = "-.--";
             }
 
             float bestTime = 99.9f;
@@ -845,11 +845,11 @@ public class QuizController : MonoBehaviour
             }
 
 
-            Text bestCem = timerBestObject.GetComponent<Text>();
-            bestCem.text = string.Empty + bestTimeString;
+            Text bestTimeText = timerBestObject.GetComponent<Text>();
+            bestTimeText.text = string.Empty + bestTimeString;
             if (bestTime == 99.9f)
             {
-                bestCem.text = "-.--";
+                bestTimeText.text = "-.--";
             }
 
 
@@ -927,11 +927,11 @@ public class QuizController : MonoBehaviour
         // note type selected
         if (thisCheck == 0)
         {
-            Toggle popup = noteCheck.GetComponent<Toggle>();
-            typeNote = popup.isOn;
+            Toggle thisToggle = noteCheck.GetComponent<Toggle>();
+            typeNote = thisToggle.isOn;
             typePosition = !typeNote;
-            popup = positionCheck.GetComponent<Toggle>();
-            popup.isOn = typePosition;
+            thisToggle = positionCheck.GetComponent<Toggle>();
+            thisToggle.isOn = typePosition;
 
             PlayerPrefs.SetInt("TypeNote", typeNote ? 1 : 0);
         }
@@ -939,11 +939,11 @@ public class QuizController : MonoBehaviour
         // position type selected
         if (thisCheck == 1)
         {
-            Toggle popup = positionCheck.GetComponent<Toggle>();
-            typePosition = popup.isOn;
+            Toggle thisToggle = positionCheck.GetComponent<Toggle>();
+            typePosition = thisToggle.isOn;
             typeNote = !typePosition;
-            popup = noteCheck.GetComponent<Toggle>();
-            popup.isOn = typeNote;
+            thisToggle = noteCheck.GetComponent<Toggle>();
+            thisToggle.isOn = typeNote;
 
             PlayerPrefs.SetInt("TypeNote", typeNote ? 1 : 0);
         }
@@ -952,8 +952,8 @@ public class QuizController : MonoBehaviour
     }
     public void ToggleUseAllPositions()
     {
-        Toggle popup = restrictChoicesToggle.GetComponent<Toggle>();
-        showIncludedChoicesOnly = popup.isOn;
+        Toggle thisToggle = restrictChoicesToggle.GetComponent<Toggle>();
+        showIncludedChoicesOnly = thisToggle.isOn;
         if (showIncludedChoicesOnly == true)
         {
             PlayerPrefs.SetInt("ShowIncludedChoicesOnly", 1);
@@ -963,7 +963,7 @@ public class QuizController : MonoBehaviour
             PlayerPrefs.SetInt("ShowIncludedChoicesOnly", 0);
         }
 
-        useAllPositions = !popup.isOn;
+        useAllPositions = !thisToggle.isOn;
         if (useAllPositions == true)
         {
             PlayerPrefs.SetInt("UseAllPositions", 1);
@@ -1045,8 +1045,8 @@ public class QuizController : MonoBehaviour
         {
             if (foundOne == false)
             {
-                Toggle popup = questionLimitToggles[i].GetComponent<Toggle>();
-                if (popup.isOn == true)
+                Toggle thisToggle = questionLimitToggles[i].GetComponent<Toggle>();
+                if (thisToggle.isOn == true)
                 {
                     limitQuestions = true;
                     questionLimit = thisLimit;
@@ -1084,8 +1084,8 @@ public class QuizController : MonoBehaviour
         stringsList = new List<String>();
         for (int i = 0; i < stringChoices.Length; i++)
         {
-            Toggle popup = stringChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = stringChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 stringsList.Add(new String(i));
             }
@@ -1095,8 +1095,8 @@ public class QuizController : MonoBehaviour
         {
             for (int j = 0; j < fretChoices.Length; j++)
             {
-                Toggle popup = fretChoices[j].GetComponent<Toggle>();
-                if (popup.isOn == true)
+                Toggle thisToggle = fretChoices[j].GetComponent<Toggle>();
+                if (thisToggle.isOn == true)
                 {
                     stringsList[i].questions.Add(new Question(j));
                     totalQuestions++;
@@ -1119,8 +1119,8 @@ public class QuizController : MonoBehaviour
         // build out the allowed note list
         for (int i = 0; i < noteChoices.Length; i++)
         {
-            Toggle popup = noteChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = noteChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 thisPreset.noteList.Add(i);
             }
@@ -1186,8 +1186,8 @@ public class QuizController : MonoBehaviour
         int numberChecked = 0;
         for (int i = 0; i < stringChoices.Length; i++)
         {
-            Toggle popup = stringChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = stringChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 numberChecked++;
             }
@@ -1198,8 +1198,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < stringChoices.Length; i++)
             {
-                Toggle popup = stringChoices[i].GetComponent<Toggle>();
-                popup.isOn = true;
+                Toggle thisToggle = stringChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = true;
             }
         }
         // otherwise they're all there so uncheck
@@ -1207,8 +1207,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < stringChoices.Length; i++)
             {
-                Toggle popup = stringChoices[i].GetComponent<Toggle>();
-                popup.isOn = false;
+                Toggle thisToggle = stringChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = false;
             }
         }
     }
@@ -1219,8 +1219,8 @@ public class QuizController : MonoBehaviour
         int numberChecked = 0;
         for (int i = 0; i < fretChoices.Length; i++)
         {
-            Toggle popup = fretChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = fretChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 numberChecked++;
             }
@@ -1231,8 +1231,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < fretChoices.Length; i++)
             {
-                Toggle popup = fretChoices[i].GetComponent<Toggle>();
-                popup.isOn = true;
+                Toggle thisToggle = fretChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = true;
             }
         }
         // otherwise they're all there so uncheck
@@ -1240,8 +1240,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < fretChoices.Length; i++)
             {
-                Toggle popup = fretChoices[i].GetComponent<Toggle>();
-                popup.isOn = false;
+                Toggle thisToggle = fretChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = false;
             }
         }
     }
@@ -1252,8 +1252,8 @@ public class QuizController : MonoBehaviour
         int numberChecked = 0;
         for (int i = 0; i < noteChoices.Length; i++)
         {
-            Toggle popup = noteChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = noteChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 numberChecked++;
             }
@@ -1264,8 +1264,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < noteChoices.Length; i++)
             {
-                Toggle popup = noteChoices[i].GetComponent<Toggle>();
-                popup.isOn = true;
+                Toggle thisToggle = noteChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = true;
             }
         }
         // otherwise they're all there so uncheck
@@ -1273,8 +1273,8 @@ public class QuizController : MonoBehaviour
         {
             for (int i = 0; i < noteChoices.Length; i++)
             {
-                Toggle popup = noteChoices[i].GetComponent<Toggle>();
-                popup.isOn = false;
+                Toggle thisToggle = noteChoices[i].GetComponent<Toggle>();
+                thisToggle.isOn = false;
             }
         }
     }
@@ -1301,8 +1301,8 @@ public class QuizController : MonoBehaviour
         
         for (int i = 0; i < scaleToggles.Length; i++)
         {
-            Toggle popup = scaleToggles[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = scaleToggles[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 thisScale = i;
             }
@@ -1313,8 +1313,8 @@ public class QuizController : MonoBehaviour
         
         for (int i = 0; i < keyToggles.Length; i++)
         {
-            Toggle popup = keyToggles[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = keyToggles[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 thisKey = i;
             }
@@ -1326,15 +1326,15 @@ public class QuizController : MonoBehaviour
         // set all the note choices to false
         for (int i = 0; i < noteChoices.Length; i++)
         {
-            Toggle popup = noteChoices[i].GetComponent<Toggle>();
-            popup.isOn = false;
+            Toggle thisToggle = noteChoices[i].GetComponent<Toggle>();
+            thisToggle.isOn = false;
         }
 
         // set all the notes in this key + scale to true
         for (int i = 0; i < scaleList[thisScale].keyList[thisKey].notes.Count; i++)
         {
-            Toggle popup = noteChoices[scaleList[thisScale].keyList[thisKey].notes[i]].GetComponent<Toggle>();
-            popup.isOn = true;
+            Toggle thisToggle = noteChoices[scaleList[thisScale].keyList[thisKey].notes[i]].GetComponent<Toggle>();
+            thisToggle.isOn = true;
         }
 
         
@@ -1357,8 +1357,8 @@ public class QuizController : MonoBehaviour
         // first make the chosen strings array
         for (int i = 0; i < stringChoices.Length; i++)
         {
-            Toggle popup = stringChoices[i].GetComponent<Toggle>();
-            if (popup.isOn == true)
+            Toggle thisToggle = stringChoices[i].GetComponent<Toggle>();
+            if (thisToggle.isOn == true)
             {
                 stringsList.Add(new String(i));
             }
@@ -1377,8 +1377,8 @@ public class QuizController : MonoBehaviour
         {
             for (int j = 0; j < fretChoices.Length; j++)
             {
-                Toggle popup = fretChoices[j].GetComponent<Toggle>();
-                if (popup.isOn == true)
+                Toggle thisToggle = fretChoices[j].GetComponent<Toggle>();
+                if (thisToggle.isOn == true)
                 {
                     stringsList[i].questions.Add(new Question(j));
                     totalQuestions++;
@@ -1530,9 +1530,9 @@ public class QuizController : MonoBehaviour
 
         // set the color
         Button btn = bigNote.GetComponent<Button>();
-        ColorBlock colorbtn = btn.colors;
-        colorbtn.disabledColor = fretboardScript.chromaticScale[thisNote].noteColor;
-        btn.colors = colorbtn;
+        ColorBlock colorBlock = btn.colors;
+        colorBlock.disabledColor = fretboardScript.chromaticScale[thisNote].noteColor;
+        btn.colors = colorBlock;
         
 
 
