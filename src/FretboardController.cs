@@ -1260,14 +1260,14 @@ public class FretboardController : MonoBehaviour
 			{
 				if(tuningPresets[i].useSharps)
 				{
-					roots = roots + string.Empty + chromaticScale[tuningPresets[i].roots[j]].nameSharp;
+					roots = roots + chromaticScale[tuningPresets[i].roots[j]].nameSharp;
 				}
 				else
 				{
-					roots = roots + string.Empty + chromaticScale[tuningPresets[i].roots[j]].nameFlat;
+					roots = roots + chromaticScale[tuningPresets[i].roots[j]].nameFlat;
 				}
 			}
-			presetButtonText.text = string.Empty + tuningPresets[i].name + " | " + roots;
+			presetButtonText.text = tuningPresets[i].name + " | " + roots;
 		}
 		
 		// Need to set scroll position, but this function is called before the canvas updating

@@ -814,7 +814,7 @@ public class LessonController : MonoBehaviour {
 		
 		//change label on dropdown button
 		Text keyText = scaleFilterButton.GetComponentInChildren<Text>();
-		keyText.text = "" + quizScript.scaleList[pickedScale].keyList[pickedKey].name + " " + quizScript.scaleList[pickedScale].name;
+		keyText.text = quizScript.scaleList[pickedScale].keyList[pickedKey].name + " " + quizScript.scaleList[pickedScale].name;
 		
 		
 		scaleFilterWindow.SetActive(false);

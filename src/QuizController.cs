@@ -734,7 +734,7 @@ public class QuizController : MonoBehaviour
             Text percentText = numberCorrectPercentObject.GetComponent<Text>();
             if (totalQuestions != 0)
             {
-                float percent = ((float)numberCorrect * 100.0f) / (totalQuestions * 100.0f);
+                float percent = (numberCorrect * 100.0f) / (totalQuestions * 100.0f);
                 percent = percent * 100.0f;
                 percent = Mathf.RoundToInt(percent);
 
@@ -781,7 +781,7 @@ public class QuizController : MonoBehaviour
 
 
             Text averageTimeText = timerAverageObject.GetComponent<Text>();
-            averageTimeText.text = string.Empty + averageTimeString;
+            averageTimeText.text = averageTimeString;
             if (totalQuestions == 0)
             {
                 averageTimeText.text = "-.--";
@@ -846,7 +846,7 @@ public class QuizController : MonoBehaviour
 
 
             Text bestTimeText = timerBestObject.GetComponent<Text>();
-            bestTimeText.text = string.Empty + bestTimeString;
+            bestTimeText.text = bestTimeString;
             if (bestTime == 99.9f)
             {
                 bestTimeText.text = "-.--";
@@ -1340,7 +1340,7 @@ public class QuizController : MonoBehaviour
         
         // set new button label
         Text label = scaleFilterButton.GetComponentInChildren<Text>();
-        label.text = string.Empty + scaleList[thisScale].keyList[thisKey].name + " " + scaleList[thisScale].name;
+        label.text = scaleList[thisScale].keyList[thisKey].name + " " + scaleList[thisScale].name;
 
         // back to the quiz canvas
         scaleFilterWindow.SetActive(false);
@@ -1798,21 +1798,8 @@ public class QuizController : MonoBehaviour
             }
         }
 
-        // now we need to iterate over the saved presets and add them to the cleared active preset list,
-        // so the user's deletions and custom presets stay
+        // the saved presets replace the active preset list, so the user's deletions and custom presets stay
         quizPresets.Clear();
-        List<QuizPreset> notInListYet = new List<QuizPreset>();
-        for (int i = 0; i < tempPresetList.Count; i++)
-        {
-            notInListYet.Add(tempPresetList[i]);
-        }
-
-        if (notInListYet.Count > 0)
-        {
-            for (int i = 0; i < notInListYet.Count; i++)
-            {
-                quizPresets.Add(notInListYet[i]);
-            }
-        }
+        quizPresets.AddRange(tempPresetList);
     }
 }
