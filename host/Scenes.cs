@@ -189,7 +189,7 @@ static class Scenes
 
 		// Tuning
 		fretboard.tuningPresets = new List<FretboardController.TuningPreset> {
-			new FretboardController.TuningPreset { name = "Standard", useSharps = true, roots = new int[] { 4, 11, 7, 2, 9, 4 } },
+			new FretboardController.TuningPreset { name = "Standard", useSharps = true, roots = standard },
 			new FretboardController.TuningPreset { name = "Drop D", useSharps = true, roots = new int[] { 4, 11, 7, 2, 9, 2 } },
 			new FretboardController.TuningPreset { name = "Half Step Down", useSharps = false, roots = new int[] { 3, 10, 6, 1, 8, 3 } } };
 		fretboard.presetScrollView = ScrollView("tuning.presetScrollView", main.tuningWindow);
